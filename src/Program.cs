@@ -1,0 +1,61 @@
+using System;
+using System.Diagnostics;
+using System.Globalization;
+using System.Security.AccessControl;
+using System.Security.Principal;
+using System.Threading;
+using Microsoft.Win32;
+
+namespace PrintDriverSettings64 {
+    internal static class Program {
+        public static string GetNameFromSID(SecurityIdentifier sid) {
+            return ((NTAccount)sid.Translate(typeof(NTAccount))).ToString();
+        }
+
+        [STAThread]
+        private static void Main(string[] args) {
+            // The invariant culture keeps exception text and formatting independent of the
+            // machine's locale.
+            Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+            if (2 <= args.Length) {
+                try {
+                    if (args[0].Equals("install", StringComparison.CurrentCultureIgnoreCase)) {
+                        // The well-known SID for the local Administrators group is used instead of
+                        // a name because the group's display name differs by OS language.
+                        SecurityIdentifier sid = new SecurityIdentifier("S-1-5-32-544");
+                        string name = GetNameFromSID(sid);
+                        using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\DORDARIO", RegistryKeyPermissionCheck.Default)) {
+                            RegistrySecurity security = new RegistrySecurity();
+                            // Without inheritance flags this rule covers only this key, so the DPP
+                            // subkey gets its own rule below.
+                            RegistryAccessRule accessRule = new RegistryAccessRule(name, RegistryRights.FullControl, InheritanceFlags.None, PropagationFlags.NoPropagateInherit, AccessControlType.Allow);
+                            security.AddAccessRule(accessRule);
+                            key.SetAccessControl(security);
+                        }
+                        // DPP is deleted and recreated so stale values from an earlier install go
+                        // away; the delete fails when the key is absent or has subkeys, and that
+                        // failure is ignored.
+                        try {
+                            Registry.LocalMachine.DeleteSubKey(@"SOFTWARE\DORDARIO\DPP");
+                        } catch {
+                        }
+                        using (RegistryKey key2 = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\DORDARIO\DPP", RegistryKeyPermissionCheck.Default)) {
+                            // This starts from the key's existing ACL and adds to it, unlike the
+                            // parent, whose new descriptor holds only the Administrators rule.
+                            RegistrySecurity accessControl = key2.GetAccessControl();
+                            RegistryAccessRule rule2 = new RegistryAccessRule(name, RegistryRights.FullControl, InheritanceFlags.None, PropagationFlags.NoPropagateInherit, AccessControlType.Allow);
+                            accessControl.AddAccessRule(rule2);
+                            key2.SetAccessControl(accessControl);
+                            key2.SetValue("Temporary", args[1], RegistryValueKind.String);
+                            key2.SetValue("Application", "", RegistryValueKind.String);
+                            key2.SetValue("Retain", 0, RegistryValueKind.DWord);
+                            key2.SetValue("Yes", 0, RegistryValueKind.DWord);
+                        }
+                    }
+                } catch (Exception exception) {
+                    Trace.WriteLine(exception.Message);
+                }
+            }
+        }
+    }
+}
