@@ -28,7 +28,7 @@ namespace PrintDriverSettings64 {
                             RegistrySecurity security = new RegistrySecurity();
                             // Without inheritance flags this rule covers only this key, so the DPP
                             // subkey gets its own rule below.
-                            RegistryAccessRule accessRule = new RegistryAccessRule(name, RegistryRights.FullControl, InheritanceFlags.None, PropagationFlags.NoPropagateInherit, AccessControlType.Allow);
+                            RegistryAccessRule accessRule = new RegistryAccessRule(name, RegistryRights.FullControl, InheritanceFlags.None, PropagationFlags.None, AccessControlType.Allow);
                             security.AddAccessRule(accessRule);
                             key.SetAccessControl(security);
                         }
@@ -43,7 +43,7 @@ namespace PrintDriverSettings64 {
                             // This starts from the key's existing ACL and adds to it, unlike the
                             // parent, whose new descriptor holds only the Administrators rule.
                             RegistrySecurity accessControl = key2.GetAccessControl();
-                            RegistryAccessRule rule2 = new RegistryAccessRule(name, RegistryRights.FullControl, InheritanceFlags.None, PropagationFlags.NoPropagateInherit, AccessControlType.Allow);
+                            RegistryAccessRule rule2 = new RegistryAccessRule(name, RegistryRights.FullControl, InheritanceFlags.None, PropagationFlags.None, AccessControlType.Allow);
                             accessControl.AddAccessRule(rule2);
                             key2.SetAccessControl(accessControl);
                             key2.SetValue("Temporary", args[1], RegistryValueKind.String);
@@ -54,6 +54,7 @@ namespace PrintDriverSettings64 {
                     }
                 } catch (Exception exception) {
                     Trace.WriteLine(exception.Message);
+                    Environment.ExitCode = 1;
                 }
             }
         }
