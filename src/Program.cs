@@ -9,7 +9,7 @@ using Microsoft.Win32;
 namespace PrintDriverSettings64 {
     internal static class Program {
         public static string GetNameFromSID(SecurityIdentifier sid) {
-            return ((NTAccount)sid.Translate(typeof(NTAccount))).ToString();
+            return sid.Translate(typeof(NTAccount)).ToString();
         }
 
         [STAThread]
