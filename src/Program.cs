@@ -39,17 +39,17 @@ namespace PrintDriverSettings64 {
                             Registry.LocalMachine.DeleteSubKey(@"SOFTWARE\DORDARIO\DPP");
                         } catch {
                         }
-                        using (RegistryKey key2 = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\DORDARIO\DPP", RegistryKeyPermissionCheck.Default)) {
+                        using (RegistryKey dppKey = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\DORDARIO\DPP", RegistryKeyPermissionCheck.Default)) {
                             // This starts from the key's existing ACL and adds to it, unlike the
                             // parent, whose new descriptor holds only the Administrators rule.
-                            RegistrySecurity accessControl = key2.GetAccessControl();
-                            RegistryAccessRule rule2 = new RegistryAccessRule(name, RegistryRights.FullControl, InheritanceFlags.None, PropagationFlags.None, AccessControlType.Allow);
-                            accessControl.AddAccessRule(rule2);
-                            key2.SetAccessControl(accessControl);
-                            key2.SetValue("Temporary", args[1], RegistryValueKind.String);
-                            key2.SetValue("Application", "", RegistryValueKind.String);
-                            key2.SetValue("Retain", 0, RegistryValueKind.DWord);
-                            key2.SetValue("Yes", 0, RegistryValueKind.DWord);
+                            RegistrySecurity accessControl = dppKey.GetAccessControl();
+                            RegistryAccessRule dppRule = new RegistryAccessRule(name, RegistryRights.FullControl, InheritanceFlags.None, PropagationFlags.None, AccessControlType.Allow);
+                            accessControl.AddAccessRule(dppRule);
+                            dppKey.SetAccessControl(accessControl);
+                            dppKey.SetValue("Temporary", args[1], RegistryValueKind.String);
+                            dppKey.SetValue("Application", "", RegistryValueKind.String);
+                            dppKey.SetValue("Retain", 0, RegistryValueKind.DWord);
+                            dppKey.SetValue("Yes", 0, RegistryValueKind.DWord);
                         }
                     }
                 } catch (Exception exception) {
